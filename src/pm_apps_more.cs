@@ -1,0 +1,20 @@
+using Backbone;
+
+using UnityEngine;
+
+/// <summary>
+/// Placeholder screen; the default action only navigates on.
+/// </summary>
+public class pm_apps_more : StateIdle
+{
+	public pm_apps_more(string state_name) : base (state_name) 
+	{
+	}
+	
+	public void on_default()
+	{
+		PMModelManager pmm = PMModelManager.get_instance();
+		
+		navigate("<next_state_name>");
+	}
+}
