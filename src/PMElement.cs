@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class PMElement : PMComponent {
+	public const string class_name = "PMElement";
 	public bool button = true;
 	public bool button_enabled = true;
 	

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class PMLayout : PMComponent {
+	public const string class_name = "PMLayout";
 	public int num_column;
 	public int num_row;
 	

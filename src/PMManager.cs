@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Backbone;
 using System.Reflection;
-using sfsrpg;
 
 public class PMManager
 {

@@ -1,10 +1,6 @@
 using UnityEngine;
 using Backbone;
 
-public enum TouchState {
-    None,Press, Release, Drag
-}
-
 /// <summary>
 /// Entry component: registers assets and panels before the framework wakes.
 /// </summary>
