@@ -80,7 +80,7 @@ namespace GameServer
 				while (listener.IsListening) {
 					HttpListenerContext ctx;
 					try { ctx = listener.GetContext(); } catch { return; }
-					ThreadPool.QueueUserWorkItem(_ => Serve(ctx));
+					ThreadPool.QueueUserWorkItem(_ => { try { Serve(ctx); } catch (Exception) { } });   // a request cut off by Stop is dropped
 				}
 			}) { IsBackground = true }.Start();
 		}
