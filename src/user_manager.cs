@@ -19,13 +19,11 @@ public class user_manager {
 	/// </summary>
 	private bool always_try_login = false;
 	private bool logined = false;
+	private bool logging_in = false;
 
 	private Dictionary<string, string> user_post_data ;
-	private Action success_callback;
+	private List<Action> waiting_callbacks = new List<Action>();
 	private Action<string> failed_callback;	
-	private string post_url;
-	private Dictionary<string, string> post_post_data;
-	private Action<string> post_result_callback;
 
 	private string username = string.Empty;
 	private string password = string.Empty;
@@ -71,34 +69,28 @@ public class user_manager {
 	private static user_manager instance = null;
 
 	/// <summary>
-	/// Only one pending success callback is kept; a second call before login completes replaces the
-	/// first.
+	/// Callbacks made while a login is under way wait in turn and all run once it succeeds; only
+	/// one login goes out.
 	/// </summary>
 	public bool execute(Action callback) {
 		
-		success_callback = callback;
 		if (logined) {
-			success_callback();
+			callback();
 			return true;
 		}
 
-		return login ();
+		waiting_callbacks.Add(callback);
+		if (!logging_in) {
+			logging_in = login ();
+		}
+		return logging_in;
 	}
 
 	/// <summary>
-	/// Only one post is held at a time; a later call overwrites the url, data and callback of an
-	/// earlier one still waiting on login.
+	/// Each post waits on login with its own url, data and callback.
 	/// </summary>
 	public bool post(string url, Dictionary<string, string> post_data, Action<string> result_callback) {
-		post_url = url;
-		post_post_data = post_data;
-		post_result_callback = result_callback;
-
-		return execute(post_after_login);
-	}
-
-	void post_after_login() {
-		Backbone.CommunicatorAsync.post(application.endpoint + post_url, post_post_data, post_result_callback);
+		return execute(() => Backbone.CommunicatorAsync.post(application.endpoint + url, post_data, result_callback));
 	}
 
 	public bool login() {
@@ -118,7 +110,12 @@ public class user_manager {
 				if (!always_try_login) {
 					logined = true;
 				}
-				success_callback();	
+				logging_in = false;
+				List<Action> callbacks = waiting_callbacks;
+				waiting_callbacks = new List<Action>();
+				foreach (Action callback in callbacks) {
+					callback();
+				}
 				return;
 			}
 		}
@@ -141,9 +138,11 @@ public class user_manager {
 				// account creation is attempted.
 				login();
 			} else {
+				logging_in = false;
 				failed_callback("account creation failed"); 
 			}
 		} else {
+			logging_in = false;
 			failed_callback("account creation failed"); 
 		}
 	}

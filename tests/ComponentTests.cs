@@ -36,17 +36,16 @@ public class ComponentTests
 		using (Game game = new Game("user_test"))
 		{
 			game.Server.Documents["api/doc/"] = "{\"title\": \"hello\", \"count\": 3}";
-			Doc doc = new Doc { urlRoot = game.Server.Url + "api/doc/", login_url = game.Server.Url + "api/login/" };
+			Doc doc = new Doc { urlRoot = game.Server.Url + "api/doc/" };
+			object panel = new GameObject("panel");
+			object got_panel = null; Model got_model = null; int renders = 0;
+			doc.add_observer(new View { panel = panel, renderer = (p, m) => { got_panel = p; got_model = m; renders++; } });
 			doc.fetch();
-			game.Until(() => doc.count == 3, 120);
+			game.Until(() => renders > 0, 120);
 			Assert.Equal("hello", doc.title);
 			Assert.Equal("3", doc.get_attribute_as_string("count"));
 			Assert.True(game.Logged("{\"status\":\"success\"}"));
-
-			object panel = new GameObject("panel");
-			object got_panel = null; Model got_model = null;
-			View view = new View { panel = panel, model = doc, renderer = (p, m) => { got_panel = p; got_model = m; } };
-			view.render("any");
+			Assert.Equal(1, renders);
 			Assert.Same(panel, got_panel);
 			Assert.Same(doc, got_model);
 		}

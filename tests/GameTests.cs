@@ -184,10 +184,6 @@ public class GameTests
 			game.Server.Vouchers.Add(new Voucher { voucher_id = 102, model_name = "FlappyFish", amount = 1, reason_name = "score 3", username = User });
 			game.Server.Vouchers.Add(new Voucher { voucher_id = 103, model_name = "FlappyGold", amount = 1, reason_name = "score 120", username = User, exchanged = true });
 			Boot(game);
-			// Play syncs the status and badge on entry; at boot flappy_start's profile request replaces that
-			// request while both wait for the login, so play is entered again.
-			Open(game, "Menu", "flappy_top");
-			Open(game, "Play", "flappy_play");
 			game.Until(() => game.Shows("label \"2\" at 340,190"), 120);
 			game.Until(() => game.Shows("label \"1\" at 630,"), 120);
 			Assert.True(game.Shows("label \"0\" at 270,"));
@@ -373,9 +369,6 @@ public class GameTests
 		{
 			Assert.Equal(0, DataManager.get_instance().user.best_score);
 			Assert.Contains("flappy_ready", Scene.ActivePanels());
-			// The boot's own report is replaced by later requests while waiting for the login; once logged
-			// in, a failed load reaches the server.
-			Assert.Null(user_manager.get_instance().load_from_file<FlappyUser>());
 			game.Until(() => game.Server.Reports.Any(r => r["message"] == "user_manager.load_from_file() is failed (error)"), 120);
 		}
 	}

@@ -427,15 +427,19 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void User_manager_creates_the_account_after_a_failed_login()
+	public void User_manager_creates_the_account_once_and_sends_every_waiting_request()
 	{
 		using (Game game = new Game("user_test"))
 		{
-			int calls = 0;
+			int calls = 0; string reported = null;
 			user_manager um = user_manager.get_instance();
 			Assert.True(um.execute(() => calls++));
-			game.Until(() => calls == 1, 300);
-			Assert.True(game.Logged("login failed start create account"));
+			Assert.True(um.post("report/", new Dictionary<string, string> { ["message"] = "first" }, r => reported = r));
+			Assert.True(um.post("report/", new Dictionary<string, string> { ["message"] = "second" }, r => { }));
+			game.Until(() => calls == 1 && reported != null && game.Server.Reports.Count == 2, 300);
+			Assert.Equal(new[] { "first", "second" }, game.Server.Reports.Select(r => r["message"]).OrderBy(m => m));
+			lock (Host.Lines) Assert.Single(Host.Lines, l => l.Contains("login failed start create account"));
+			Assert.False(game.Logged("account creation failed"));
 			string name = SystemInfo.deviceUniqueIdentifier;
 			Assert.Equal(hash_manager.get_instance().hash(name), game.Server.Users[name]);
 			Assert.Single(game.Server.Sessions);

@@ -13,7 +13,7 @@ namespace Backbone
 	public class Model
 	{
 		public string urlRoot = string.Empty;
-		public string login_url = "api/login/";
+		public string login_url = application.endpoint + "api/login/";
 		
 		public List<View> observers = new List<View>();
 		public List<string> attributes = new List<string>();
@@ -50,8 +50,6 @@ namespace Backbone
 			Dictionary<string, string> post_data = new Dictionary<string, string>();
 			post_data["username"] = "YOUR_USERNAME";
 			post_data["password"] = "YOUR_PASSWORD";
-			// login_url is relative, so it only works when the request layer can resolve it to a
-			// full address.
 			CommunicatorAsync.post (login_url, post_data, after_login_callback); 
 		}
 
@@ -70,8 +68,7 @@ namespace Backbone
 		{
 			Debug.Log(text);
 			json json = JsonMapper.loads(text);
-			// Fields are filled by reflection from the parsed JSON, and "changed" is then raised,
-			// but trigger does nothing yet.
+			// Fields are filled by reflection from the parsed JSON, and "changed" is then raised.
 			JsonFill.fill(this, json);
 			trigger("changed");
 		}
@@ -83,7 +80,11 @@ namespace Backbone
 
 		public void trigger(string event_name)
 		{
-			
+			foreach (View observer in observers)
+			{
+				observer.model = this;
+				observer.render(event_name);
+			}
 		}
 		
 		protected void initialize_attributes()
