@@ -33,6 +33,20 @@ public static class Scene
 			if (field.FieldType == typeof(UIAtlas)) field.SetValue(started, atlas);
 			if (field.FieldType == typeof(UIFont)) field.SetValue(started, font);
 		}
+		if (started is LanguageSelection)
+		{
+			// As its scene holds it: a UI camera at a pixel a unit, the popup's box and selection label, and
+			// a Localization with the project's language files.
+			GameObject ui = new GameObject("UI Camera");
+			ui.AddComponent<Camera>().orthographicSize = height / 2f;
+			ui.AddComponent<UICamera>();
+			go.AddComponent<BoxCollider>().size = new Vector3(300f, 80f, 1f);
+			UIPopupList popup = go.GetComponent<UIPopupList>();
+			popup.textLabel = new GameObject("Label").AddComponent<UILabel>();
+			popup.textLabel.transform.parent = go.transform;
+			new GameObject("Localization").AddComponent<Localization>().languages =
+				new[] { Resources.Load<TextAsset>("Dictionary/English"), Resources.Load<TextAsset>("Dictionary/Japanese") };
+		}
 		go.SetActive(true);
 		return started;
 	}
@@ -75,7 +89,7 @@ public static class Scene
 	}
 
 	/// <summary>
-	/// The renderer's plain stand-in: each visible label, sprite and button, top to bottom, in the
+	/// The renderer's plain stand-in: each visible label, sprite, button and popup list, top to bottom, in the
 	/// screen coordinates that Tap takes (pixels, origin top-left).
 	/// </summary>
 	public static List<string> Describe()
@@ -104,8 +118,8 @@ public static class Scene
 				Vector3 max = cam.WorldToScreenPoint(box.bounds.max);
 				Vector2 top_left = new Vector2(Mathf.Round(min.x), Mathf.Round(height - max.y));
 				UILabel text = go.GetComponentInChildren<UILabel>();
-				items.Add(new KeyValuePair<Vector2, string>(top_left, string.Format("button \"{0}\" rect {1},{2} {3}x{4}",
-					text != null ? text.text : go.name, top_left.x, top_left.y, Mathf.Round(max.x - min.x), Mathf.Round(max.y - min.y))));
+				items.Add(new KeyValuePair<Vector2, string>(top_left, string.Format("{0} \"{1}\" rect {2},{3} {4}x{5}",
+					go.GetComponent<UIPopupList>() != null ? "popup" : "button", text != null ? text.text : go.name, top_left.x, top_left.y, Mathf.Round(max.x - min.x), Mathf.Round(max.y - min.y))));
 			}
 		}
 		lines.AddRange(items.OrderBy(i => i.Key.y).ThenBy(i => i.Key.x).Select(i => i.Value));

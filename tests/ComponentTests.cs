@@ -255,18 +255,21 @@ public class ComponentTests
 	}
 
 	[Fact]
-	public void LanguageSelection_popup_sets_current_language()
+	public void LanguageSelection_popup_lists_the_language_files_and_sets_the_picked_one()
 	{
 		using (Game game = new Game("LanguageSelection"))
 		{
-			Localization localization = new GameObject("Localization").AddComponent<Localization>();
-			localization.languages = new[] { new TextAsset(new byte[0]) { name = "English" }, new TextAsset(new byte[0]) { name = "Japanese" } };
 			game.Frames(1);
-			UIPopupList popup = game.Started.GetComponent<UIPopupList>();
-			Assert.Equal(new[] { "English", "Japanese" }, popup.items);
-			Assert.Equal("English", popup.selection);
-			popup.selection = "Japanese";
-			Assert.Equal("Japanese", localization.currentLanguage);
+			game.Tap("English");
+			Assert.True(game.Shows("button \"English\" rect 210,680"));
+			game.Tap("Japanese");
+			Assert.Equal("Japanese", Localization.instance.currentLanguage);
+			Assert.True(game.Shows("popup \"Japanese\""));
+			Assert.False(game.Shows("button"));
+			game.Tap("Japanese");
+			Scene.Tap(360, 800);
+			Assert.False(game.Shows("button"));
+			lock (Host.Lines) Assert.Single(Host.Lines, l => l.StartsWith("[language]"));
 		}
 	}
 

@@ -66,11 +66,11 @@ public sealed class Game : IDisposable
 	public bool Shows(string text) { return Screen().Any(l => l.Contains(text)); }
 
 	/// <summary>
-	/// Taps the middle of the button whose caption the screen listing shows.
+	/// Taps the middle of the first button or popup list whose caption the screen listing shows.
 	/// </summary>
 	public void Tap(string caption)
 	{
-		string line = Screen().FirstOrDefault(l => l.StartsWith("button \"" + caption + "\""));
+		string line = Screen().FirstOrDefault(l => l.StartsWith("button \"" + caption + "\"") || l.StartsWith("popup \"" + caption + "\""));
 		Assert.True(line != null, "no button " + caption + " in\n" + string.Join("\n", Screen()));
 		Match m = Regex.Match(line, @"rect (-?\d+),(-?\d+) (\d+)x(\d+)");
 		Scene.Tap(float.Parse(m.Groups[1].Value) + float.Parse(m.Groups[3].Value) / 2, float.Parse(m.Groups[2].Value) + float.Parse(m.Groups[4].Value) / 2);

@@ -173,14 +173,18 @@ public class UIDragPanelContents : MonoBehaviour
 	}
 }
 
+// A click opens the list under the popup's box, a label and box per item; a click on an item picks it and
+// closes the list.
 public class UIPopupList : MonoBehaviour
 {
 	public List<string> items = new List<string>();
 	public GameObject eventReceiver;
 	public string functionName = "OnSelectionChange";
+	public UILabel textLabel;
 
+	GameObject mChild;
 	string mSelection;
-	// A new selection is sent to the receiver's functionName.
+	// A new selection is shown on textLabel and sent to the receiver's functionName.
 	public string selection
 	{
 		get { return mSelection; }
@@ -188,9 +192,35 @@ public class UIPopupList : MonoBehaviour
 		{
 			if (mSelection == value) return;
 			mSelection = value;
+			if (textLabel != null) textLabel.text = value;
 			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
 				eventReceiver.SendMessage(functionName, mSelection, SendMessageOptions.DontRequireReceiver);
 		}
+	}
+
+	void OnClick ()
+	{
+		if (mChild != null) { Close(); return; }
+		Vector3 size = GetComponent<BoxCollider>().size;
+		mChild = new GameObject("Drop-down List");
+		mChild.transform.parent = transform;
+		mChild.transform.localPosition = Vector3.zero;
+		for (int i = 0; i < items.Count; i++)
+		{
+			string item = items[i];
+			GameObject row = new GameObject(item);
+			row.transform.parent = mChild.transform;
+			row.transform.localPosition = new Vector3(0f, -(i + 1) * size.y, 0f);
+			row.AddComponent<UILabel>().text = item;
+			row.AddComponent<BoxCollider>().size = size;
+			UIEventListener.Get(row).onClick = delegate { selection = item; Close(); };
+		}
+	}
+
+	void Close ()
+	{
+		Destroy(mChild);
+		mChild = null;
 	}
 }
 
@@ -201,7 +231,7 @@ public class Localization : MonoBehaviour
 	public TextAsset[] languages;
 
 	string mLanguage;
-	// The chosen language's name; the first language until one is chosen.
+	// The chosen language's name, the first language until one is chosen; a change is reported on the console.
 	public string currentLanguage
 	{
 		get
@@ -210,7 +240,12 @@ public class Localization : MonoBehaviour
 				return languages[0].name;
 			return mLanguage;
 		}
-		set { mLanguage = value; }
+		set
+		{
+			if (value == currentLanguage) return;
+			mLanguage = value;
+			Host.Report("[language] " + value);
+		}
 	}
 
 	void Awake () { instance = this; }
