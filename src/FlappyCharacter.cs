@@ -260,7 +260,7 @@ public class FlappyCharacter {
 		sy += sh;
 		GUI.Label( new Rect( sx, sy, sw, sh ), "sprite_width" );
 		GUI.Label( new Rect( sx + sw, sy, sw, sh ), sprite_width.ToString() );
-		sprite_width = GUI.HorizontalSlider( new Rect( sx + sw + sw, sy, sw, sh ), sprite_width, 0, 120 );
+		sprite_width = GUI.HorizontalSlider( new Rect( sx + sw + sw, sy, sw, sh ), sprite_width, 0, 160 );
 		
 		sy += sh;
 		GUI.Label( new Rect( sx, sy, sw, sh ), "sprite_height" );

@@ -17,10 +17,9 @@ public class FlappyDiscovery : PMBindable {
 	}
 	
 	private static void after_new_character() {
-		// FirstOrDefault yields null when the server returned no objects, so the discovered read
-		// below would throw.
+		// FirstOrDefault yields null when the server returned no objects.
 		var result = Server<FlappyDiscovery>.get_instance().objects().FirstOrDefault();
-		if( result.discovered ) {
+		if( result != null && result.discovered ) {
 		}
 	}
 }

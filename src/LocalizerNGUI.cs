@@ -127,9 +127,8 @@ public class LocalizerNGUI
 		{
 			foreach(Transform transform in game_object.transform)
 			{
-				// Children get default arguments, so the font flag and override do not propagate
-				// below the first level.
-				localize(transform.gameObject);
+				// Children get the same arguments, so the font flag and override reach every level.
+				localize(transform.gameObject, recursive, font, font_override);
 			}
 		}
 	}

@@ -26,11 +26,11 @@ public class PMAssetManager<T> where T : Component {
 	}
 	
 	/// <summary>
-	/// GameObject.Find returns null when no object has that name, and GetComponent is then called
-	/// on it.
+	/// GameObject.Find returns null when no object has that name, and the name is then skipped.
 	/// </summary>
 	public void add_asset(string asset_name) {
-		T asset = GameObject.Find(asset_name).GetComponent<T>();
+		GameObject asset_object = GameObject.Find(asset_name);
+		T asset = asset_object != null ? asset_object.GetComponent<T>() : null;
 		if (asset != null) {
 			assets[asset_name] = asset;
 		}

@@ -38,7 +38,8 @@ public class PMComponent {
 	/// </summary>
 	public float absolute_width = 0.0f;
 	/// <summary>
-	/// Any positive value makes the layout derive this child's height the same way.
+	/// Any positive value makes the layout derive this child's height from its own width and the
+	/// screen aspect ratio.
 	/// </summary>
 	public float absolute_height_based_on_width = 0.0f;
 	

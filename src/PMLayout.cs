@@ -92,7 +92,9 @@ public class PMLayout : PMComponent {
 		}
 		
 		if (children.absolute_height_based_on_width > 0) {
-			element_height = height*Screen.width/Screen.height;
+			// Derived from the layout's width the other way round; width 300 on a 1920x1080
+			// screen gives about 168.8.
+			element_height = width*Screen.height/Screen.width;
 			Debug.Log (element_height);
 		}
 		

@@ -417,8 +417,9 @@ public class PMManager
 				if (comp.scroll_direction == "vertical")
 				{
 					// The bar's x is shifted by half its width because the element is centred on
-					// its position. Width 20 at x 380 puts the centre at 390.
-					g_bar.transform.localPosition = new Vector3(bar.x + bar.width / 2.0f, bar.y, g_bar.transform.localPosition.z);
+					// its position. Width 20 at x 380 puts the centre at 390. y is negated like
+					// the layout's own.
+					g_bar.transform.localPosition = new Vector3(bar.x + bar.width / 2.0f, -bar.y, g_bar.transform.localPosition.z);
 				}
 				else
 				{
@@ -441,8 +442,8 @@ public class PMManager
 		
 		if (comp.children != null)
 		{
-			// Destroy is deferred to the end of the frame. Old children still exist while the new
-			// ones are added under the same names.
+			// Destroy is deferred to the end of the frame, so the old children are detached before
+			// the new ones are added under the same names.
 			this.remove_children_object(parent);
 			// Each nesting level sits 10 z-units below its parent. Root 0 gives children at -10,
 			// grandchildren at -20, and so on.
@@ -591,6 +592,18 @@ public class PMManager
 			}
 		}
 
+		// The room taken for the scroll bar is given back, so a rebuild starts from the full size.
+		if (comp.scrollable == true && comp.scrollable_scroll_bar == true)
+		{
+			if (comp.scroll_direction == "vertical")
+			{
+				comp.width = comp.width + comp.scrollable_scroll_bar_size;
+			}
+			else
+			{
+				comp.height = comp.height + comp.scrollable_scroll_bar_size;
+			}
+		}
 	}
 	#endregion
 
@@ -959,15 +972,15 @@ public class PMManager
 			}
 			if (comp.icon_layout == "bottom")
 			{
-				icon.transform.parent.transform.localPosition = new Vector3(0, -comp.label_size / 2.0f, comp.icon_depth);
+				icon.transform.localPosition = new Vector3(0, -comp.label_size / 2.0f, comp.icon_depth);
 			}
 			else if (comp.icon_layout == "top")
 			{
-				icon.transform.parent.transform.localPosition = new Vector3(0, comp.label_size / 2.0f, comp.icon_depth);
+				icon.transform.localPosition = new Vector3(0, comp.label_size / 2.0f, comp.icon_depth);
 			}
 			else
 			{
-				icon.transform.parent.transform.localPosition = new Vector3(0, 0, comp.icon_depth);
+				icon.transform.localPosition = new Vector3(0, 0, comp.icon_depth);
 			}
 		}
 		else
@@ -1179,6 +1192,9 @@ public class PMManager
 		{
 			GameObject.Destroy(child.gameObject);
 		}
+		// Destroy waits for the end of the frame; detached, the old children are no longer found
+		// by name, so what is added next under the same names is new.
+		parent.transform.DetachChildren();
 	}
 
 	public GameObject get_child_object(GameObject parent, string name)

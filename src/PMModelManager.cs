@@ -46,14 +46,15 @@ public class PMModelManager
 	/// <summary>
 	/// Writes through a dotted path. The last segment is a list index if it parses as an integer,
 	/// otherwise a public field name on the parent. The parent is resolved first with
-	/// get_bindable_data. A key without dots is only overwritten when already present, so this
-	/// never creates a new top-level key, and it never notifies observers.
+	/// get_bindable_data. A key stored whole, dotted or not, is overwritten in place, as
+	/// get_bindable_data reads it first; a key without dots is only overwritten when already
+	/// present, so this never creates a new top-level key, and it never notifies observers.
 	/// </summary>
 	public void set_bindable_data(string key, object v)
 	{
 		string[] split = key.Split('.');
 		
-		if (split.Length > 1)
+		if (split.Length > 1 && !bindable_data.ContainsKey(key))
 		{
 			string child = split[split.Length - 1];
 			
@@ -61,7 +62,7 @@ public class PMModelManager
 			
 			int index = -1;
 			
-			string parent_key = key.Replace("." + child, string.Empty);
+			string parent_key = key.Substring(0, key.Length - child.Length - 1);
 			
 			object parent_data = get_bindable_data(parent_key);
 			
@@ -120,7 +121,7 @@ public class PMModelManager
 			string child = split[split.Length - 1];
 			int index = -1;
 			
-			string parent_key = key.Replace("." + child, string.Empty);
+			string parent_key = key.Substring(0, key.Length - child.Length - 1);
 			
 			object parent_data = get_bindable_data(parent_key);
 			
@@ -165,18 +166,19 @@ public class PMModelManager
 	}
 	
 	/// <summary>
-	/// The count is taken before the loop, so observers added while notifying are not called in
-	/// this pass. Null entries are skipped.
+	/// The observers are copied before the loop, so observers added or removed while notifying
+	/// do not change this pass. Null entries are skipped.
 	/// </summary>
 	public void notifiy_to_observers(string updated_key = "", bool call_newly_added=true)
 	{
-		int count = observers.Count;
+		PMObserver[] notified = observers.ToArray();
+		int count = notified.Length;
 		
 		for (int i = 0; i < count; i++)
 		{
-			if (observers[i] != null)
+			if (notified[i] != null)
 			{
-				observers[i].notify(updated_key);
+				notified[i].notify(updated_key);
 			}
 		}
 	}

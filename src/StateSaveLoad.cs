@@ -1,5 +1,6 @@
 using UnityEngine;
 using Backbone;
+using simple_json;
 
 public class StateSaveLoad : StateIdle {
 	public StateSaveLoad(string state_name) : base(state_name) {}
@@ -38,9 +39,12 @@ public class StateSaveLoad : StateIdle {
 	/// back.
 	/// </summary>
 	public void after_user_load(string result) {
-		// The reply is stored as it arrives, so a failure response is saved in place of progress
-		// too.
-		save_to_file(result);
+		// Only saved data replaces the local file; a failure status or an empty reply keeps the
+		// player's stored progress.
+		json reply = JsonMapper.loads(result);
+		if (reply.Dictionary().Count > 0 && !reply.Dictionary().ContainsKey("status")) {
+			save_to_file(result);
+		}
 		load_from_file();
 		end_communicate();
 	}

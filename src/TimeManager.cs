@@ -100,11 +100,11 @@ public class TimeManager
 	{
 		if (started)
 		{
-			// Whole milliseconds are taken and the remainder is dropped, so calling this often
-			// loses up to 1 ms per call.
+			// Whole milliseconds are taken and the remainder is kept for the next call, so no time
+			// is lost however often this runs.
 			tick_time_duration = (DateTime.UtcNow.Ticks - tick_time_last) / TimeSpan.TicksPerMillisecond;
 			tick_time += tick_time_duration;
-			tick_time_last = DateTime.UtcNow.Ticks;
+			tick_time_last += tick_time_duration * TimeSpan.TicksPerMillisecond;
 		}
 	}
 

@@ -12,6 +12,9 @@ public class TouchSystemUsage : MonoBehaviour {
 	string flick_state = "This is state";
 	string drag_state = "This is state";
 
+	Flick flick;
+	Drag drag;
+
 
 	void Start() {
 		flick_initialize();
@@ -24,6 +27,12 @@ public class TouchSystemUsage : MonoBehaviour {
 	/// </summary>
 	void Update() {
 		TouchSystem.Instance().Execute();
+	}
+
+	// The touch system outlives this component, so its actions are taken back.
+	void OnDestroy() {
+		TouchSystem.Instance().RemoveAction(flick);
+		TouchSystem.Instance().RemoveAction(drag);
 	}
 
 	void OnGUI() {
@@ -39,7 +48,7 @@ public class TouchSystemUsage : MonoBehaviour {
 	}
 
 	void flick_initialize() {		
-		Flick flick = new Flick();
+		flick = new Flick();
 		flick.register_callback(flick_callback);
 		TouchSystem.Instance().AddAction (flick);
 	}
@@ -50,7 +59,7 @@ public class TouchSystemUsage : MonoBehaviour {
 
 
 	void drag_initialize() {
-		Drag drag = new Drag();
+		drag = new Drag();
 		drag.register_callback(drag_callback);
 		TouchSystem.Instance().AddAction (drag);
 	}

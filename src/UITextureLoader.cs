@@ -10,6 +10,7 @@ public class UITextureLoader : MonoBehaviour
 		WWW www = new WWW(url);
 		yield return www;
 		ui_texture.mainTexture = www.texture;
+		www.Dispose();
 		// Destroys the whole GameObject once the texture is applied, not just this component.
 		Destroy(this.gameObject);
 	}

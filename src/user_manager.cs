@@ -177,9 +177,8 @@ public class user_manager {
 	string user_save_contents = string.Empty;
 
 	void start_user_save() {
-		// This replaces the credential dictionary, so a later login inside this instance sends
-		// these fields instead of username and password.
-		user_post_data = new Dictionary<string, string> ();
+		// Its own dictionary, so the credentials that a later login sends are kept.
+		Dictionary<string, string> user_post_data = new Dictionary<string, string> ();
 		user_post_data ["contents"] = user_save_contents;
 		user_post_data ["application_name"] = application.name;
 		user_post_data["market"] = SystemInfoUnity.get_platform().ToString();
@@ -203,7 +202,7 @@ public class user_manager {
 	}
 
 	void start_user_load () {
-		user_post_data = new Dictionary<string, string> ();
+		Dictionary<string, string> user_post_data = new Dictionary<string, string> ();
 		user_post_data ["application_name"] = application.name;
 		Backbone.CommunicatorAsync.post(user_load_url, user_post_data, after_user_load);
 	}
@@ -222,7 +221,7 @@ public class user_manager {
 	}
 
 	void start_get_users () {
-		user_post_data = new Dictionary<string, string> ();
+		Dictionary<string, string> user_post_data = new Dictionary<string, string> ();
 		user_post_data ["application_name"] = application.name;
 		user_post_data ["mode"] = get_users_mode;
 		Backbone.CommunicatorAsync.post(get_users_url, user_post_data, after_get_users);

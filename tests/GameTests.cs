@@ -69,6 +69,8 @@ public class GameTests
 			Assert.True(game.Logged("[java] com.dalbelor.admob.PMAdUtil.displayAds()"));
 			game.Until(() => game.Server.Profiles.Count == 1);
 			Assert.True(game.Shows("label \"Tap to start\""));
+			PMAssetManager<UIAtlas>.get_instance().add_asset("NoSuchAtlas");
+			Assert.False(PMAssetManager<UIAtlas>.get_instance().has_asset("NoSuchAtlas"));
 			Assert.Empty(Host.Exceptions);
 		}
 	}
@@ -356,6 +358,12 @@ public class GameTests
 			user_manager.get_instance().get_users(r => users = r);
 			game.Until(() => users != null, 120);
 			Assert.Contains(User, users);
+
+			user.save();
+			game.Server.Sessions.Clear();
+			((flappy_start)Backbone.StateManager.get_instance().get_state("flappy_start")).load_from_server();
+			game.Until(() => GameObject.Find("backbone_communicator") == null, 120);
+			Assert.Equal(42, user_manager.get_instance().load_from_file<FlappyUser>().best_score);
 		}
 	}
 

@@ -48,7 +48,7 @@ public class RuleTests
 			Host.SetScreen(1920, 1080);
 			Rect r = l.evaluate(0, new PMElement { absolute_width = 1, absolute_height_based_on_width = 1 });
 			Assert.Equal(200f * 1920 / 1080, r.width, 3);
-			Assert.Equal(200f * 1920 / 1080, r.height, 3);
+			Assert.Equal(300f * 1080 / 1920, r.height, 3);
 		}
 		finally { Host.SetScreen(720, 1280); }
 	}
@@ -81,6 +81,33 @@ public class RuleTests
 		pmm.assign_to_bindable_data("present", 1);
 		pmm.set_bindable_data("present", 2);
 		Assert.Equal(2, pmm.get_bindable_data("present"));
+
+		PMLayout inner = new PMLayout();
+		inner.children.Add(new PMElement { label_text = "inner" });
+		screen.children.Add(inner);
+		Assert.Same(inner.children[0], pmm.get_bindable_data("screen.children.1.children.0"));
+		List<PMComponent> rows = new List<PMComponent>();
+		pmm.set_bindable_data("screen.children.1.children", rows);
+		Assert.Same(rows, inner.children);
+		pmm.set_bindable_data("screen.name", "renamed");
+		Assert.Equal("renamed", pmm.get_bindable_data("screen.name"));
+	}
+
+	class Leaver : PMObserver
+	{
+		public int notified;
+		public override void notify(string updated_key = "") { notified++; PMModelManager.get_instance().remove_observer(this); }
+	}
+
+	[Fact]
+	public void Observer_leaving_while_notified_lets_the_rest_be_notified()
+	{
+		Game.Fresh();
+		Leaver first = new GameObject("first").AddComponent<Leaver>();
+		Leaver second = new GameObject("second").AddComponent<Leaver>();
+		PMModelManager.get_instance().assign_and_notify_bindable_data("k", 1);
+		PMModelManager.get_instance().assign_and_notify_bindable_data("k", 2);
+		Assert.Equal(new[] { 1, 1 }, new[] { first.notified, second.notified });
 	}
 
 	static GameObject BuildElement(PMElement e)
@@ -134,6 +161,28 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void Layout_rebuilt_keeps_its_background_and_scroll_bar_and_places_the_icon()
+	{
+		Game.Fresh();
+		PMManager pm = PMManager.get_instance();
+		GameObject panel = new GameObject("panel");
+		GameObject go = new GameObject("layout");
+		go.transform.parent = panel.transform;
+		PMElement row = new PMElement { label_text = "row", icon = true, icon_sprite = "icon_person", icon_layout = "top" };
+		PMLayout l = new PMLayout { y = 100, width = 400, height = 300, scrollable = true, scrollable_scroll_bar = true, background = true, background_sprite = "icon_button_grey" };
+		l.children.Add(row);
+		pm.update_layout(l, go);
+		pm.update_layout(l, go);
+		Host.Frame();
+
+		Assert.NotNull(pm.get_child_object(go, "_background"));
+		Assert.Equal(new Vector3(385, -100, 0), pm.get_child_object(panel, "_scroll_bar_object").transform.localPosition);
+		GameObject element = pm.get_child_object(go, "PMElement0");
+		Assert.Equal(new Vector3(0, row.label_size / 2, row.icon_depth), pm.get_child_object(element, "_icon").transform.localPosition);
+		Assert.Equal(new Vector3(185, -150, 0), element.transform.localPosition);
+	}
+
+	[Fact]
 	public void Localizer_replaces_every_key_and_marks_missing_ones()
 	{
 		Game.Fresh();
@@ -153,6 +202,14 @@ public class RuleTests
 
 		Assert.Equal("Gifts / Menu", two.text);
 		Assert.Equal("(N/A) App Store", other.text);
+
+		loc.add_font("English", new GameObject("font").AddComponent<UIFont>());
+		loc.set_language_code("English");
+		loc.localize(parent, true, false);
+		Assert.Null(other.font);
+		UIFont chosen = new GameObject("chosen").AddComponent<UIFont>();
+		loc.localize(parent, true, true, chosen);
+		Assert.Same(chosen, other.font);
 	}
 
 	[Fact]
@@ -319,6 +376,16 @@ public class RuleTests
 		tm.start();
 		RunTimer(tm, () => fired.Count == 4);
 		Assert.Equal("paused", fired.Last());
+
+		var watch = System.Diagnostics.Stopwatch.StartNew();
+		tm.add_event(200, () => fired.Add("frequent"));
+		while (fired.Count == 4 && watch.ElapsedMilliseconds < 1000)
+		{
+			long next = watch.ElapsedTicks + System.Diagnostics.Stopwatch.Frequency * 3 / 2000;
+			while (watch.ElapsedTicks < next) { }
+			tm.update(); tm.execute();
+		}
+		Assert.InRange(watch.ElapsedMilliseconds, 200, 260);
 	}
 
 	[Fact]

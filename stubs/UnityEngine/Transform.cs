@@ -29,6 +29,7 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+        public void DetachChildren() { foreach (var c in children.ToArray()) c.parent = null; }
         public Transform FindChild(string n) { foreach (var c in children) if (c.go.name == n) return c; return null; }
         public Transform Find(string path)
         {
