@@ -117,6 +117,13 @@ public class ComponentTests
 			Assert.True(grandchild != null);
 			game.Frames(1);
 			Assert.True(root == null && child == null && grandchild == null);
+
+			GameObject parent = new GameObject("actor_root");
+			new GameObject("actor_child").transform.parent = parent.transform;
+			actors.add_actor(parent);
+			actors.remove_actor(parent);
+			game.Frames(1);
+			Assert.Null(actors.get_actor_by_name("actor_child"));
 		}
 	}
 
@@ -142,6 +149,10 @@ public class ComponentTests
 			Assert.StartsWith("name=cat&application_name=" + application.name + "&language_code=", replies.Last());
 			Call(cb => CommunicatorAsync.delete(url, cb));
 			Assert.False(game.Server.Documents.ContainsKey("api/items/1/"));
+			Call(cb => CommunicatorAsync.get(url, cb));
+			Assert.Equal("{\"status\":\"failure\"}", replies.Last());
+			Call(cb => CommunicatorAsync.post(game.Server.Url + "report/", new Dictionary<string, string> { ["message"] = "a&b=c+d é" }, cb));
+			Assert.Equal("a&b=c+d é", game.Server.Reports.Last()["message"]);
 			game.Frames(1);
 			Assert.True(Gone("backbone_communicator"));
 		}
@@ -171,6 +182,14 @@ public class ComponentTests
 				lock (accepted) Assert.Equal(3, accepted.Count);
 				Assert.Null(reply);
 				Assert.True(Gone("backbone_communicator"));
+
+				int errors = 0;
+				CommunicatorAsync.on_communication_error_callback = () => errors++;
+				CommunicatorAsync.get("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/", r => reply = r);
+				game.Until(() => errors > 0, 300);
+				game.Frames(5);
+				Assert.Equal(1, errors);
+				Assert.True(Gone("backbone_communicator"));
 			}
 		}
 		finally
@@ -192,6 +211,10 @@ public class ComponentTests
 			Assert.Equal("k=v&", sync_post);
 			CommunicatorSync.get(url, r => sync_get = r);
 			Assert.Equal("k=v&", sync_get);
+			CommunicatorSync.post(game.Server.Url + "report/", new Dictionary<string, string> { ["message"] = "a&b=c+d é" }, r => { });
+			Assert.Equal("a&b=c+d é", game.Server.Reports.Last()["message"]);
+			CommunicatorSync.get(url + "missing/", r => sync_get = r);
+			Assert.Equal("{\"status\":\"failure\"}", sync_get);
 
 			string unity_url = game.Server.Url + "api/unity/";
 			CommunicatorUnity.post(unity_url, new Dictionary<string, string> { ["x"] = "a b" }, r => unity_post = r);

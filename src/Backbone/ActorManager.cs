@@ -44,9 +44,12 @@ namespace Backbone
 
 		public void remove_actor(GameObject actor)
 		{
-			// The object is removed from the list before it is destroyed, so get_actor_by_name
-			// cannot return it afterwards.
-			actors.Remove(actor);
+			// The object and its descendants, which are destroyed with it, are removed from the
+			// list before it is destroyed, so get_actor_by_name cannot return any of them afterwards.
+			foreach (Transform part in actor.GetComponentsInChildren<Transform>(true))
+			{
+				actors.Remove(part.gameObject);
+			}
 			GameObject.Destroy(actor);
 		}
 

@@ -202,9 +202,9 @@ namespace Backbone
 			string parameter = string.Empty;
 			foreach (string key in post_data.Keys)
 			{
-				// Keys and values are joined without URL encoding and leave a trailing "&"; ASCII
-				// encoding below turns any non-ASCII character into "?".
-				parameter += key + "=" + post_data[key] + "&";
+				// Keys and values are form-encoded (non-ASCII as UTF-8 escapes), so the ASCII
+				// bytes below keep every character; a trailing "&" is left.
+				parameter += Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(post_data[key]) + "&";
 			}
 			byte[] data = Encoding.ASCII.GetBytes(parameter);
  
@@ -279,7 +279,17 @@ namespace Backbone
 		{
 			HttpWebRequest request = result.AsyncState as HttpWebRequest;
 			
-			WebResponse response = request.EndGetResponse(result);
+			WebResponse response;
+			try
+			{
+				response = request.EndGetResponse(result);
+			}
+			catch (WebException e) when (e.Response != null)
+			{
+				// An error status such as not found still carries the server's reply, which the
+				// callback is given like any other.
+				response = e.Response;
+			}
 			
 			HttpWebResponse http_response = response as HttpWebResponse;
 			if (http_response == null)
@@ -290,6 +300,8 @@ namespace Backbone
 			Stream response_stream = http_response.GetResponseStream();
 			StreamReader stream_reader = new StreamReader( response_stream, Encoding.GetEncoding("utf-8"));
 			string response_string = stream_reader.ReadToEnd();
+			stream_reader.Close();
+			response.Close();
 			
 			result_string = response_string;
 		}
@@ -305,8 +317,8 @@ namespace Backbone
 		}
 
 		/// <summary>
-		/// When the limit is reached and retries are used up, the error path runs in every later
-		/// frame until the object is gone, so a custom error callback may fire many times.
+		/// When the limit is reached and retries are used up, the object is destroyed and the error
+		/// path runs once: the custom error callback if set, else the default route.
 		/// </summary>
 		private void update_elasped_time()
 		{
@@ -325,6 +337,7 @@ namespace Backbone
 				{
 					if (on_communication_error_callback != null)
 					{
+						Destroy (this.gameObject);
 						on_communication_error_callback();
 					}
 					else
@@ -355,10 +368,10 @@ namespace Backbone
 			// the callback.
 			if (result_string != string.Empty)
 			{
-				string result_copied = result_string;
-				// The field is cleared before the callback runs, so the callback is called once
-				// even if it starts another request.
-				result_string = string.Empty;
+				// The field is read and cleared in one atomic step, so no write from the worker
+				// thread falls between them, and before the callback runs, so the callback is
+				// called once even if it starts another request.
+				string result_copied = System.Threading.Interlocked.Exchange(ref result_string, string.Empty);
 				local_callback (result_copied);
 				UnityEngine.Object.Destroy(this.gameObject);
 			}

@@ -48,11 +48,27 @@ namespace Backbone
 		}
 
 		
+		/// <summary>
+		/// An error status such as not found still carries the server's reply, which the callback
+		/// is given like any other.
+		/// </summary>
+		static WebResponse get_response(HttpWebRequest request)
+		{
+			try
+			{
+				return request.GetResponse();
+			}
+			catch (WebException e) when (e.Response != null)
+			{
+				return e.Response;
+			}
+		}
+
 		private IEnumerator http_get_native(string url, Action<string> callback = null)
 		{
 			HttpWebRequest request = WebRequest.Create (url) as HttpWebRequest;
 			request.CookieContainer = cookie;
-			WebResponse response = request.GetResponse();
+			WebResponse response = get_response(request);
 			Stream response_stream = response.GetResponseStream();
 			Encoding encoding = Encoding.GetEncoding("utf-8");
 			StreamReader stream_reader = new StreamReader( response_stream, encoding);
@@ -60,14 +76,17 @@ namespace Backbone
 			int counter = 0;
 			
 			response_string = stream_reader.ReadToEnd ();
+			stream_reader.Close();
+			response.Close();
 			
-			// The callback runs inside the coroutine, and the GET object is never destroyed here,
-			// unlike the POST one.
+			// The callback runs inside the coroutine, and the object is destroyed after it, as
+			// the POST one is, so the wait below never finishes.
 			callback (response_string);
+			Destroy (this.gameObject);
 			yield return new WaitForSeconds (wait_time);
 		}
 		/// <summary>
-		/// Builds the same unencoded key=value&amp; body as the async post, then blocks until the
+		/// Builds the same form-encoded key=value&amp; body as the async post, then blocks until the
 		/// full reply has been read.
 		/// </summary>
 		private IEnumerator http_post_native (string url, Dictionary<string,string> post_data, Action<string> callback = null)
@@ -75,7 +94,7 @@ namespace Backbone
 			string parameter = string.Empty;
 			foreach (string key in post_data.Keys)
 			{
-				parameter += key + "=" + post_data[key] + "&";
+				parameter += Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(post_data[key]) + "&";
 			}
 			byte[] data = Encoding.ASCII.GetBytes(parameter);
 			
@@ -89,13 +108,18 @@ namespace Backbone
 			stream.Write(data, 0, data.Length);
 			stream.Close();
 			
-			WebResponse response = request.GetResponse();
+			WebResponse response = get_response(request);
 			Stream response_stream = response.GetResponseStream();
 			Encoding encoding = Encoding.GetEncoding("utf-8");
 			StreamReader stream_reader = new StreamReader( response_stream, encoding);
 			string response_string = stream_reader.ReadToEnd();
+			stream_reader.Close();
+			response.Close();
 			
-			callback (response_string);
+			if (callback != null)
+			{
+				callback (response_string);
+			}
 			// The object is destroyed after the callback runs, so the wait below never finishes.
 			Destroy (this.gameObject);
 			yield return new WaitForSeconds (wait_time);

@@ -115,15 +115,15 @@ namespace GameServer
 
 		static string Cut(string s) => s.Length > 300 ? s.Substring(0, 300) + "..." : s;
 
-		// The game joins key=value& pairs without encoding, so nothing is decoded.
+		// The game form-encodes its key=value& pairs, so each key and value is decoded ('+' as a space).
 		static Dictionary<string, string> ParseForm(string body)
 		{
 			var form = new Dictionary<string, string>();
 			foreach (string pair in body.Split('&')) {
 				if (pair.Length == 0) continue;
 				int eq = pair.IndexOf('=');
-				if (eq < 0) form[pair] = "";
-				else form[pair.Substring(0, eq)] = pair.Substring(eq + 1);
+				if (eq < 0) form[WebUtility.UrlDecode(pair)] = "";
+				else form[WebUtility.UrlDecode(pair.Substring(0, eq))] = WebUtility.UrlDecode(pair.Substring(eq + 1));
 			}
 			return form;
 		}
