@@ -385,7 +385,7 @@ public class RuleTests
 			while (watch.ElapsedTicks < next) { }
 			tm.update(); tm.execute();
 		}
-		Assert.InRange(watch.ElapsedMilliseconds, 200, 260);
+		Assert.InRange(watch.ElapsedMilliseconds, 190, 230);
 	}
 
 	[Fact]
