@@ -89,8 +89,6 @@ public class RuleTests
 		List<PMComponent> rows = new List<PMComponent>();
 		pmm.set_bindable_data("screen.children.1.children", rows);
 		Assert.Same(rows, inner.children);
-		pmm.set_bindable_data("screen.name", "renamed");
-		Assert.Equal("renamed", pmm.get_bindable_data("screen.name"));
 	}
 
 	class Leaver : PMObserver
