@@ -40,7 +40,7 @@ public class PMLayout : PMComponent {
 	/// <summary>
 	/// Computes child i's rect in a row-major grid; i 5 with 3 columns gives column 2, row 1.
 	/// </summary>
-	public Rect evaluate(int i, PMComponent children) {
+	public Rect evaluate(int i, PMComponent child) {
 		// Offsets apply only with exactly four entries; otherwise values left from an earlier call
 		// are reused.
 		if (offsets != null && offsets.Count == 4) {
@@ -84,14 +84,14 @@ public class PMLayout : PMComponent {
 			element_y = offset_top+ height_after_offset * sum / 100.0f; 
 		}
 		
-		if (children.absolute_width > 0) {
+		if (child.absolute_width > 0) {
 			// Derived from the layout's height and screen aspect; height 100 on a 1920x1080 screen
 			// gives about 177.8.
 			element_width = height*Screen.width/Screen.height;
 			Debug.Log (element_width);
 		}
 		
-		if (children.absolute_height_based_on_width > 0) {
+		if (child.absolute_height_based_on_width > 0) {
 			// Derived from the layout's width the other way round; width 300 on a 1920x1080
 			// screen gives about 168.8.
 			element_height = width*Screen.height/Screen.width;

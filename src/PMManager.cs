@@ -454,11 +454,11 @@ public class PMManager
 				{
 					// evaluate lets the layout compute the child's rect from its index, and that
 					// rect overrides any coordinates given in JSON.
-					Rect bound = comp.evaluate(i, comp.children[i]);
-					comp.children[i].x = bound.x;
-					comp.children[i].y = bound.y;
-					comp.children[i].width = bound.width;
-					comp.children[i].height = bound.height;
+					Rect child_rect = comp.evaluate(i, comp.children[i]);
+					comp.children[i].x = child_rect.x;
+					comp.children[i].y = child_rect.y;
+					comp.children[i].width = child_rect.width;
+					comp.children[i].height = child_rect.height;
 				}
 				comp.children[i].panel_name = comp.panel_name;
 				// Children of a scrollable layout must get UIDragPanelContents, or dragging on
@@ -898,8 +898,8 @@ public class PMManager
 			s_foreground.atlas = this.get_atlas(comp);
 			s_foreground.spriteName = comp.scroll_bar_sprite_foreground;
 			
-			BoxCollider foregournd_box = this.add_component_if_missing<BoxCollider>(foreground);
-			foregournd_box.center = new Vector3(0.0f, -0.50f, 0.0f);
+			BoxCollider foreground_box = this.add_component_if_missing<BoxCollider>(foreground);
+			foreground_box.center = new Vector3(0.0f, -0.50f, 0.0f);
 			this.add_component_if_missing<UIEventListener>(foreground);
 			
 			UIScrollBar scroll_bar = this.add_component_if_missing<UIScrollBar>(parent);
@@ -1214,22 +1214,22 @@ public class PMManager
 	/// </summary>
 	public T add_component_if_missing<T>(GameObject obj) where T : Component
 	{
-		T temp = obj.GetComponent<T>();
-		if (temp == null)
+		T component = obj.GetComponent<T>();
+		if (component == null)
 		{
-			temp = obj.AddComponent<T>();
+			component = obj.AddComponent<T>();
 		}
-		return temp;
+		return component;
 	}
 	
 	public T remove_component<T>(GameObject obj) where T : Component
 	{
-		T temp = obj.GetComponent<T>();
-		if (temp != null)
+		T component = obj.GetComponent<T>();
+		if (component != null)
 		{
-			GameObject.Destroy(temp);
+			GameObject.Destroy(component);
 		}
-		return temp;
+		return component;
 	}
 
 	public GameObject add_gameobject_if_missing(GameObject parent, string name)
