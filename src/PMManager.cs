@@ -1274,8 +1274,7 @@ public class PMManager
 
 	protected void update_element_with_bind_data(PMElement comp)
 	{
-		PMModelManager pmm = PMModelManager.get_instance();
-		object bound = pmm.get_bindable_data(comp.bind_data);
+		object bound = PMModelManager.get_instance().get_bindable_data(comp.bind_data);
 		if (bound != null)
 		{
 			if (comp.slider)
