@@ -112,7 +112,7 @@ public class PMEffect {
 	/// </summary>
 	public void attach_to(GameObject parent) {
 		if (System.Type.GetType(component_name) == null) {
-			Debug.Log(component_name + " is not Avaialble");;
+			Debug.Log(component_name + " is not Avaialble");
 			return;
 		}
 		if (parent.GetComponent(component_name) == null) {
