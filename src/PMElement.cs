@@ -8,10 +8,6 @@ public class PMElement : PMComponent {
 	public bool button_enabled = true;
 	
 	public bool label = false;
-	/// <summary>
-	/// Hides the base label_text; code holding a PMComponent or PMBindable reference sees a
-	/// different field.
-	/// </summary>
 	public string label_text = string.Empty;
 	public float label_size = application.default_label_size;
 	public int label_line_width = 0;

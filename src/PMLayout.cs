@@ -61,7 +61,7 @@ public class PMLayout : PMComponent {
 		float element_x = offset_left + element_width*column_index;
 		
 		// Ratios are percentages of the width after offsets; ratios 20,30,50 put column 2 at x =
-		// offset_left + 0.5 * width. Columns past the list keep the equal share.
+		// offset_left + 0.5 * width_after_offset. Columns past the list keep the equal share.
 		if (column_ratios != null && column_index < column_ratios.Count) {
 			element_width = width_after_offset * column_ratios[column_index] / 100.0f;
 			

@@ -114,8 +114,8 @@ public class PMManager
 			LocalizerNGUI.get_instance().localize(p, true, true);
 
 			// Panel names must match a State class name that Type.GetType can resolve, and that
-			// class needs a constructor taking one string. Otherwise the panel is built with no
-			// state registered.
+			// class needs a constructor taking one string. A name that does not resolve leaves the
+			// panel built with no state registered.
 			System.Type ConcreteStateClass = System.Type.GetType(panel.name);
 			if (ConcreteStateClass == null)
 			{
@@ -146,8 +146,8 @@ public class PMManager
 		
 		//For my case.
 		float height = application.height;
-		// The width follows the screen aspect at a fixed height. With height 640 on a 1920x1080
-		// screen, the width is 640*1920/1080 ≈ 1137.8.
+		// The width follows the screen aspect at a fixed height. With height 1280 on a 1920x1080
+		// screen, the width is 1280*1920/1080 ≈ 2275.6.
 		float width = height * Screen.width / Screen.height;
 		panel.layout.x = 0;
 		panel.layout.y = 0;
@@ -615,7 +615,8 @@ public class PMManager
 			this.update_element_with_bind_data(comp);
 		}
 		
-		// The element's own z is zero, so its depth is taken from the layout object it sits under.
+		// The element's own z is set to zero below, so its depth is taken from the layout object it
+		// sits under.
 		float depth = parent.transform.parent.localPosition.z;
 		
 		GameObject background = null;
