@@ -238,7 +238,7 @@ public class PMManager
 		}
 		
 		GameObject p = this.add_child_object(this.panel_root, panel_name);
-		var panel = p.AddComponent<UIPanel>();
+		p.AddComponent<UIPanel>();
 		
 		p.transform.localPosition = new Vector3(0.0f, 0.0f, depth);
 		return p;
@@ -546,15 +546,15 @@ public class PMManager
 			
 			if (comp.collider)
 			{
-				BoxCollider box = this.add_component_if_missing<BoxCollider>(background);
+				this.add_component_if_missing<BoxCollider>(background);
 			}
 
 			if (comp.draggable_contents == true)
 			{
-				UIDragPanelContents drag_panel_content = this.add_component_if_missing<UIDragPanelContents>(background);
+				this.add_component_if_missing<UIDragPanelContents>(background);
 				// Drag contents only react when hit by a raycast, so a collider is added alongside
 				// them.
-				BoxCollider box = this.add_component_if_missing<BoxCollider>(background);
+				this.add_component_if_missing<BoxCollider>(background);
 			}
 		}
 		
@@ -869,7 +869,7 @@ public class PMManager
 			handle.transform.localScale = new Vector3(comp.slider_sprite_handle_size, comp.slider_sprite_handle_size, 1.0f);
 			handle_parent.transform.localPosition = new Vector3(-comp.width / 2.0f, 0, -1);
 			
-			BoxCollider box = this.add_component_if_missing<BoxCollider>(handle);
+			this.add_component_if_missing<BoxCollider>(handle);
 			this.add_component_if_missing<UIButtonColor>(handle);
 			this.add_component_if_missing<UIButtonScale>(handle);
 			
@@ -1077,7 +1077,7 @@ public class PMManager
 		
 		if (comp.draggable_contents == true)
 		{
-			UIDragPanelContents drag_panel_content = this.add_component_if_missing<UIDragPanelContents>(parent);
+			this.add_component_if_missing<UIDragPanelContents>(parent);
 		}
 	}
 	#endregion
