@@ -366,7 +366,7 @@ public class PMTween
 		};
 		
 		// The alpha fade runs alongside the move with the same duration.
-		TweenAlpha tween2 = TweenAlpha.Begin(star_object, duration, 0.7f);
+		TweenAlpha.Begin(star_object, duration, 0.7f);
 	}
 	
 	/// <summary>
