@@ -560,12 +560,12 @@ public class PMTween
 	}
 	
 	/// <summary>
-	/// Grows the target to focus_size and back over d seconds each way. Each finished tweener
+	/// Grows the target to focus_size and back over duration seconds each way. Each finished tweener
 	/// destroys itself, so nothing is left behind.
 	/// </summary>
-	public static void add_appeal(GameObject target, float d, float default_size, float focus_size)
+	public static void add_appeal(GameObject target, float duration, float default_size, float focus_size)
 	{
-		TweenScale t = UITweener.Add<TweenScale>(target, d);
+		TweenScale t = UITweener.Add<TweenScale>(target, duration);
 		
 		t.from = new Vector3(default_size, default_size, 1f);
 		t.to = new Vector3(focus_size, focus_size, 1f);
@@ -574,7 +574,7 @@ public class PMTween
 		{
 			UnityEngine.GameObject.Destroy(t1);
 			
-			TweenScale t2 = UITweener.Add<TweenScale>(target, d);
+			TweenScale t2 = UITweener.Add<TweenScale>(target, duration);
 			
 			t2.from = new Vector3(focus_size, focus_size, 1f);
 			t2.to = new Vector3(default_size, default_size, 1f);
