@@ -53,21 +53,21 @@ public class UIViewport : MonoBehaviour
 		// Nothing changes until both corners are assigned.
 		if (topLeft != null && bottomRight != null)
 		{
-			Vector3 worldTL = sourceCamera.WorldToScreenPoint(topLeft.position);
-			Vector3 worldBR = sourceCamera.WorldToScreenPoint(bottomRight.position);
+			Vector3 screenTL = sourceCamera.WorldToScreenPoint(topLeft.position);
+			Vector3 screenBR = sourceCamera.WorldToScreenPoint(bottomRight.position);
 
 			// Screen y grows upward, so the bottom-right corner gives the rect's y and top minus
 			// bottom its height. On a 1000-pixel screen, y 800 and 200 give y 0.2, height 0.6.
-			Rect rect = new Rect(worldTL.x / Screen.width, worldBR.y / Screen.height,
-				(worldBR.x - worldTL.x) / Screen.width,
-				(worldTL.y - worldBR.y) / Screen.height);
+			Rect rect = new Rect(screenTL.x / Screen.width, screenBR.y / Screen.height,
+				(screenBR.x - screenTL.x) / Screen.width,
+				(screenTL.y - screenBR.y) / Screen.height);
 
 			// Orthographic size scales with the viewport's height fraction, so a half-height
 			// viewport uses half of fullSize.
-			float pixelHeight = fullSize * rect.height;
+			float orthoSize = fullSize * rect.height;
 
 			if (rect != mCam.rect) mCam.rect = rect;
-			if (mCam.orthographicSize != pixelHeight) mCam.orthographicSize = pixelHeight;
+			if (mCam.orthographicSize != orthoSize) mCam.orthographicSize = orthoSize;
 		}
 	}
 }
