@@ -26,9 +26,9 @@ public class PMBackboneBase : MonoBehaviour {
 	private void Awake() {
 		// The check is combined with any callback already installed rather than replacing it, and
 		// it accepts a certificate only when there are no policy errors.
-		ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback) Delegate.Combine(ServicePointManager.ServerCertificateValidationCallback, (RemoteCertificateValidationCallback) ((object s, X509Certificate ce, X509Chain ca, SslPolicyErrors p) =>
+		ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback) Delegate.Combine(ServicePointManager.ServerCertificateValidationCallback, (RemoteCertificateValidationCallback) ((object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors policy_errors) =>
 		{
-			return p == SslPolicyErrors.None;
+			return policy_errors == SslPolicyErrors.None;
 		}));
 
 		// The time manager is started and updated once before OnAwake so that it already has a
