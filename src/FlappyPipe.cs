@@ -41,7 +41,7 @@ public class FlappyPipe : FlappyExecutable {
 		// The gap narrows by 20 per point scored: at score 10 the max is 500, giving gaps of
 		// 350..499. Past score 17 the max drops to 350 or less, so the clamp below fixes the gap
 		// at 350.
-		distance = UnityEngine.Random.Range( 350, 700 - (int)stage.score * 20 );
+		distance = UnityEngine.Random.Range( 350, 700 - stage.score * 20 );
 		if( distance < 350f ) {
 			distance = 350f;
 		}
