@@ -68,8 +68,8 @@ public class FlappyPipe : FlappyExecutable {
 	}
 	
 	public bool is_passed() {
-		// Scoring line at x 200; the passed flag makes each pipe score once.
-		return get_x() < 200f;
+		// Scoring line at the character's x; the passed flag makes each pipe score once.
+		return get_x() < stage.character_x;
 	}
 	
 	public void delete() {

@@ -133,16 +133,16 @@ public class flappy_play : StateIdle
     public string get_capture_message()
     {
         string message = LocalizerNGUI.get_instance().get_localized_text("tweet").Replace("XXX", this.stage.score.ToString());
-        if (this.stage.score >= 1000) {
+        if (this.stage.score >= FlappyMedal.platinum) {
             message += LocalizerNGUI.get_instance().get_localized_text("platinum");
         }
-        else if (this.stage.score >= 100) {
+        else if (this.stage.score >= FlappyMedal.gold) {
             message += LocalizerNGUI.get_instance().get_localized_text("gold");
         }
-        else if (this.stage.score >= 30) {
+        else if (this.stage.score >= FlappyMedal.silver) {
             message += LocalizerNGUI.get_instance().get_localized_text("silver");
         }
-        else if (this.stage.score >= 10) {
+        else if (this.stage.score >= FlappyMedal.bronze) {
             message += LocalizerNGUI.get_instance().get_localized_text("bronze");
         }
 
