@@ -221,7 +221,7 @@ public class FlappyStage
         this.grounds.Add(new FlappyGround(this, 0.0f));
 
         for (int i = 0; i < this.max_ground; i++) {
-            this.update_ground();
+            this.append_ground();
         }
     }
     /// <summary>
@@ -263,13 +263,13 @@ public class FlappyStage
             .FirstOrDefault();
 
         if (first.can_be_deleted()) {
-            this.update_ground();
+            this.append_ground();
 
             first.delete();
             this.grounds.Remove(first);
         }
     }
-    private void update_ground()
+    private void append_ground()
     {
         FlappyGround last = this.grounds
             .OrderBy(p => p.get_x())
