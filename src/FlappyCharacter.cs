@@ -118,8 +118,8 @@ public class FlappyCharacter {
 		body_oobject.transform.parent = root_object.transform;
 		
 		
-		// Local y starts at half the stage height below centre, where the wait animation also
-		// centres.
+		// Local y starts half the stage height below the stage top, at its centre, where the wait
+		// animation also centres.
 		body_oobject.transform.transform.localPosition = new Vector3( stage.character_x, -stage_comp.height / 2f, 1f );
 		body_oobject.transform.transform.localScale = new Vector3( sprite_width, sprite_height, 1f );
 		body_sprite = body_oobject.AddComponent<UISprite>();
@@ -184,7 +184,8 @@ public class FlappyCharacter {
 	
 	public void animation_fall() {
 		float dt = Time.deltaTime;
-		// Only velocity_gain acts here; gravity and accel are not used in this integration.
+		// Only velocity_gain and velocity_relax act here; gravity and accel are not used in this
+		// integration.
 		velocity += velocity_gain * dt;
 		velocity *= velocity_relax;
 		y = y + velocity * dt;
@@ -199,8 +200,8 @@ public class FlappyCharacter {
 	}
 	
 	public void update_position() {
-		// Floor clamp: ground height plus 90% of the corner half-height, shifted by 1280. 1280 is
-		// also the ground's half-offset in FlappyGround.
+		// Floor clamp: ground height plus 90% of the corner half-height, shifted down by the 1280
+		// stage height, so measured from the stage bottom as in FlappyGround.
 		float lower = stage.ground_height + sprite_height * corner_offset * 0.9f - 1280;
 		if( y < lower ) {
 			y = lower;

@@ -102,8 +102,8 @@ public class FlappyStage
         }
     }
     /// <summary>
-    /// The first tap starts the round and creates the score label; taps after a crash only count
-    /// toward nothing.
+    /// The first tap starts the round and creates the score label; taps after a crash are neither
+    /// counted nor passed to the character.
     /// </summary>
     public void on_tap()
     {
@@ -170,8 +170,8 @@ public class FlappyStage
         }
     }
     /// <summary>
-    /// Everything keeps moving after a crash; only the collision check stops, and the shake eases
-    /// out here.
+    /// After a crash the character keeps moving while pipes and ground stop themselves; the
+    /// collision check stops, and the shake eases out here.
     /// </summary>
     public void execute()
     {
