@@ -71,7 +71,7 @@ public class FlappyMedal : PMBindable
     static public int gold = 100;
     static public int silver = 30;
     static public int bronze = 10;
-    static public int one = 1;
+    static public int fish = 1;
     public override PMComponent convert(PMComponent parent)
     {
         PMLayout layout = new PMLayout();
@@ -142,7 +142,7 @@ public class FlappyMedal : PMBindable
         else if (this.amount >= FlappyMedal.bronze) {
             return "medal_bronze";
         }
-        else if (this.amount >= FlappyMedal.one) {
+        else if (this.amount >= FlappyMedal.fish) {
             return "food_0";
         }
         else {
