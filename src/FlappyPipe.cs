@@ -41,7 +41,7 @@ public class FlappyPipe : FlappyExecutable {
 		// The gap narrows by 20 per point scored: at score 10 the max is 500, giving gaps of
 		// 350..499. Past score 17 the max drops to 350 or less, so the clamp below fixes the gap
 		// at 350.
-		distance = UnityEngine.Random.Range( 350, 700 - (int)stage.score * 20 );
+		distance = UnityEngine.Random.Range( 350, 700 - stage.score * 20 );
 		if( distance < 350f ) {
 			distance = 350f;
 		}
@@ -68,8 +68,8 @@ public class FlappyPipe : FlappyExecutable {
 	}
 	
 	public bool is_passed() {
-		// Scoring line at x 200; the passed flag makes each pipe score once.
-		return get_x() < 200f;
+		// Scoring line at the character's x; the passed flag makes each pipe score once.
+		return get_x() < stage.character_x;
 	}
 	
 	public void delete() {

@@ -102,8 +102,8 @@ public class FlappyStage
         }
     }
     /// <summary>
-    /// The first tap starts the round and creates the score label; taps after a crash only count
-    /// toward nothing.
+    /// The first tap starts the round and creates the score label; taps after a crash are neither
+    /// counted nor passed to the character.
     /// </summary>
     public void on_tap()
     {
@@ -170,8 +170,8 @@ public class FlappyStage
         }
     }
     /// <summary>
-    /// Everything keeps moving after a crash; only the collision check stops, and the shake eases
-    /// out here.
+    /// After a crash the character keeps moving while pipes and ground stop themselves; the
+    /// collision check stops, and the shake eases out here.
     /// </summary>
     public void execute()
     {
@@ -221,7 +221,7 @@ public class FlappyStage
         this.grounds.Add(new FlappyGround(this, 0.0f));
 
         for (int i = 0; i < this.max_ground; i++) {
-            this.update_ground();
+            this.append_ground();
         }
     }
     /// <summary>
@@ -263,13 +263,13 @@ public class FlappyStage
             .FirstOrDefault();
 
         if (first.can_be_deleted()) {
-            this.update_ground();
+            this.append_ground();
 
             first.delete();
             this.grounds.Remove(first);
         }
     }
-    private void update_ground()
+    private void append_ground()
     {
         FlappyGround last = this.grounds
             .OrderBy(p => p.get_x())
