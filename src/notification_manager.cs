@@ -77,13 +77,13 @@ public class notification_manager
 	}
 
 
-	public void update <T>(string url, Action<string> add_action, T updated_item)
+	public void update <T>(string url, Action<string> update_action, T updated_item)
 	{
 		var post_data = new Dictionary<string, string> ();
 		post_data = JsonFill.instance_to_json(updated_item).PostData();
 		post_data["operation"] = "update";
 		post_data["username"] = user_manager.get_instance().get_username();
-		user_manager.get_instance().post(url, post_data, add_action);
+		user_manager.get_instance().post(url, post_data, update_action);
 	}
 
 

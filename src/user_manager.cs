@@ -178,16 +178,16 @@ public class user_manager {
 
 	void start_user_save() {
 		// Its own dictionary, so the credentials that a later login sends are kept.
-		Dictionary<string, string> user_post_data = new Dictionary<string, string> ();
-		user_post_data ["contents"] = user_save_contents;
-		user_post_data ["application_name"] = application.name;
-		user_post_data["market"] = SystemInfoUnity.get_platform().ToString();
-		user_post_data["device"] = SystemInfoUnity.get_device();
-		user_post_data["language"] = SystemInfoUnity.get_language().ToString();
-		user_post_data["os"] = SystemInfoUnity.get_os();
-		user_post_data["version"] = application.version;
+		Dictionary<string, string> post_data = new Dictionary<string, string> ();
+		post_data ["contents"] = user_save_contents;
+		post_data ["application_name"] = application.name;
+		post_data["market"] = SystemInfoUnity.get_platform().ToString();
+		post_data["device"] = SystemInfoUnity.get_device();
+		post_data["language"] = SystemInfoUnity.get_language().ToString();
+		post_data["os"] = SystemInfoUnity.get_os();
+		post_data["version"] = application.version;
 
-		Backbone.CommunicatorAsync.post(user_save_url, user_post_data, after_user_save);
+		Backbone.CommunicatorAsync.post(user_save_url, post_data, after_user_save);
 	}
 
 	Action<string> user_save_final;
@@ -202,9 +202,9 @@ public class user_manager {
 	}
 
 	void start_user_load () {
-		Dictionary<string, string> user_post_data = new Dictionary<string, string> ();
-		user_post_data ["application_name"] = application.name;
-		Backbone.CommunicatorAsync.post(user_load_url, user_post_data, after_user_load);
+		Dictionary<string, string> post_data = new Dictionary<string, string> ();
+		post_data ["application_name"] = application.name;
+		Backbone.CommunicatorAsync.post(user_load_url, post_data, after_user_load);
 	}
 
 	void after_user_load (string result) {
@@ -221,10 +221,10 @@ public class user_manager {
 	}
 
 	void start_get_users () {
-		Dictionary<string, string> user_post_data = new Dictionary<string, string> ();
-		user_post_data ["application_name"] = application.name;
-		user_post_data ["mode"] = get_users_mode;
-		Backbone.CommunicatorAsync.post(get_users_url, user_post_data, after_get_users);
+		Dictionary<string, string> post_data = new Dictionary<string, string> ();
+		post_data ["application_name"] = application.name;
+		post_data ["mode"] = get_users_mode;
+		Backbone.CommunicatorAsync.post(get_users_url, post_data, after_get_users);
 	}
 
 	void after_get_users (string result) {
