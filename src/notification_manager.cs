@@ -68,8 +68,7 @@ public class notification_manager
 
 	public void add <T>(string url, Action<string> add_action, T item)
 	{
-		var post_data = new Dictionary<string, string> ();
-		post_data = JsonFill.instance_to_json(item).PostData();
+		var post_data = JsonFill.instance_to_json(item).PostData();
 		// Set after the item's fields, so these override any field with the same name.
 		post_data["operation"] = "add";
 		post_data["username"] = user_manager.get_instance().get_username();
@@ -79,8 +78,7 @@ public class notification_manager
 
 	public void update <T>(string url, Action<string> update_action, T updated_item)
 	{
-		var post_data = new Dictionary<string, string> ();
-		post_data = JsonFill.instance_to_json(updated_item).PostData();
+		var post_data = JsonFill.instance_to_json(updated_item).PostData();
 		post_data["operation"] = "update";
 		post_data["username"] = user_manager.get_instance().get_username();
 		user_manager.get_instance().post(url, post_data, update_action);
