@@ -13,7 +13,7 @@ public class Server<T> where T : PMBindable
 	public string result_string = string.Empty;
 	/// <summary>
 	/// Shared by all calls. A second request issued before the first reply arrives replaces this
-	/// flag and the pending callback.
+	/// flag, and one of the same operation also replaces the pending callback.
 	/// </summary>
 	private bool fill_enabled;
 	

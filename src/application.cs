@@ -37,7 +37,7 @@ public class application
     static public List<string> supported_languages = new List<string>() { "Japanese", "English" };
 
     /// <summary>
-    /// Each server call may take up to 15 s and is tried at most twice.
+    /// Each server call waits up to 15 s per try and is retried at most twice.
     /// </summary>
     static public int communication_max_elasped_time_in_seconds = 15;
     static public int communication_max_trial_count = 2;

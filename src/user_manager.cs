@@ -8,11 +8,11 @@ using simple_json;
 最新のものへ更新する際に、すべてが更新されます。
 */
 
+/// <summary>
+/// Singleton that logs in with a device-derived account and creates that account when login
+/// fails.
+/// </summary>
 public class user_manager {
-	/// <summary>
-	/// Singleton that logs in with a device-derived account and creates that account when login
-	/// fails.
-	/// </summary>
 	private bool account_created = false;
 	/// <summary>
 	/// When true, logined is never set, so every request logs in again.
@@ -106,7 +106,7 @@ public class user_manager {
 			string status = (string)json_result.Dictionary()["status"];
 			if(status == "success") {
 			
-				// if always_try_login is true, you never save player's state.
+				// if always_try_login is true, logined stays false and the next request logs in again.
 				if (!always_try_login) {
 					logined = true;
 				}

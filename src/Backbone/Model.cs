@@ -90,7 +90,7 @@ namespace Backbone
 		protected void initialize_attributes()
 		{
 			Type this_class = this.GetType();
-			// GetFields returns only public instance fields, including urlRoot, login_url and the
+			// GetFields returns only public fields, including urlRoot, login_url and the
 			// bookkeeping lists themselves.
 			foreach (FieldInfo field in this_class.GetFields())
 			{

@@ -27,8 +27,8 @@ namespace Backbone
 		}
 
 		/// <summary>
-		/// This must run before add_state or navigate, because both dictionaries are null until it
-		/// does.
+		/// This must run before add_state or navigate, because the state table and the history are
+		/// null until it does.
 		/// </summary>
 		public void init()
 		{
