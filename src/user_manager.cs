@@ -8,11 +8,11 @@ using simple_json;
 最新のものへ更新する際に、すべてが更新されます。
 */
 
+/// <summary>
+/// Singleton that logs in with a device-derived account and creates that account when login
+/// fails.
+/// </summary>
 public class user_manager {
-	/// <summary>
-	/// Singleton that logs in with a device-derived account and creates that account when login
-	/// fails.
-	/// </summary>
 	private bool account_created = false;
 	/// <summary>
 	/// When true, logined is never set, so every request logs in again.
@@ -106,7 +106,7 @@ public class user_manager {
 			string status = (string)json_result.Dictionary()["status"];
 			if(status == "success") {
 			
-				// if always_try_login is true, you never save player's state.
+				// if always_try_login is true, logined stays false and the next request logs in again.
 				if (!always_try_login) {
 					logined = true;
 				}
@@ -178,16 +178,16 @@ public class user_manager {
 
 	void start_user_save() {
 		// Its own dictionary, so the credentials that a later login sends are kept.
-		Dictionary<string, string> user_post_data = new Dictionary<string, string> ();
-		user_post_data ["contents"] = user_save_contents;
-		user_post_data ["application_name"] = application.name;
-		user_post_data["market"] = SystemInfoUnity.get_platform().ToString();
-		user_post_data["device"] = SystemInfoUnity.get_device();
-		user_post_data["language"] = SystemInfoUnity.get_language().ToString();
-		user_post_data["os"] = SystemInfoUnity.get_os();
-		user_post_data["version"] = application.version;
+		Dictionary<string, string> post_data = new Dictionary<string, string> ();
+		post_data ["contents"] = user_save_contents;
+		post_data ["application_name"] = application.name;
+		post_data["market"] = SystemInfoUnity.get_platform().ToString();
+		post_data["device"] = SystemInfoUnity.get_device();
+		post_data["language"] = SystemInfoUnity.get_language().ToString();
+		post_data["os"] = SystemInfoUnity.get_os();
+		post_data["version"] = application.version;
 
-		Backbone.CommunicatorAsync.post(user_save_url, user_post_data, after_user_save);
+		Backbone.CommunicatorAsync.post(user_save_url, post_data, after_user_save);
 	}
 
 	Action<string> user_save_final;
@@ -202,9 +202,9 @@ public class user_manager {
 	}
 
 	void start_user_load () {
-		Dictionary<string, string> user_post_data = new Dictionary<string, string> ();
-		user_post_data ["application_name"] = application.name;
-		Backbone.CommunicatorAsync.post(user_load_url, user_post_data, after_user_load);
+		Dictionary<string, string> post_data = new Dictionary<string, string> ();
+		post_data ["application_name"] = application.name;
+		Backbone.CommunicatorAsync.post(user_load_url, post_data, after_user_load);
 	}
 
 	void after_user_load (string result) {
@@ -221,10 +221,10 @@ public class user_manager {
 	}
 
 	void start_get_users () {
-		Dictionary<string, string> user_post_data = new Dictionary<string, string> ();
-		user_post_data ["application_name"] = application.name;
-		user_post_data ["mode"] = get_users_mode;
-		Backbone.CommunicatorAsync.post(get_users_url, user_post_data, after_get_users);
+		Dictionary<string, string> post_data = new Dictionary<string, string> ();
+		post_data ["application_name"] = application.name;
+		post_data ["mode"] = get_users_mode;
+		Backbone.CommunicatorAsync.post(get_users_url, post_data, after_get_users);
 	}
 
 	void after_get_users (string result) {
