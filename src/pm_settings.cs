@@ -9,7 +9,7 @@ public class pm_settings : StateIdle
 {
 	public pm_settings(string state_name) : base(state_name) 
 	{
-		music_asset_path = music_asset_path = application.default_music_path;
+		music_asset_path = application.default_music_path;
 		music_loop = true;
 	}
 	
