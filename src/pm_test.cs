@@ -18,10 +18,10 @@ public class pm_test : MonoBehaviour {
 	Dictionary<string, GameObject> go_panels = new Dictionary<string, GameObject>();
 
 	private void Start() {
-		initalize();
+		initialize();
 	}
 
-	private void initalize() {
+	private void initialize() {
 		PMManager.get_instance().set_atlas(atlas);
 		
 		initialize_localizer();
