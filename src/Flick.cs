@@ -41,8 +41,8 @@ public class Flick : TouchAction {
 		if (data.state == TouchState.Release) {
 			float distance = (data.position_released - data.position_pressed).magnitude;
 			if (data.duration_time < FLICK_THRESHOLD_DURATION && distance > FLICK_THRESHOLD_DISTANCE) {
-				Vector3 angle = (data.position_released - data.position_pressed).normalized;
-				FlickDirection direction = detectFlick(angle);			
+				Vector3 swipe_direction = (data.position_released - data.position_pressed).normalized;
+				FlickDirection direction = detectFlick(swipe_direction);			
 				// A diagonal swipe that matches no direction notifies nobody but still counts as
 				// handled below.
 				if(direction != FlickDirection.Default) {
@@ -62,19 +62,19 @@ public class Flick : TouchAction {
 		return false;
 	}
 
-	FlickDirection detectFlick(Vector3 angle) {		
+	FlickDirection detectFlick(Vector3 swipe_direction) {		
 		// Directions are tested in order right, left, up, down; the cones do not overlap, so the
 		// order never changes the result.
-		if (Vector3.Angle(right, angle) < FLICK_THRESHOLD_ANGLE ) {		
+		if (Vector3.Angle(right, swipe_direction) < FLICK_THRESHOLD_ANGLE ) {		
 			return FlickDirection.Right;
 		}
-		else if (Vector3.Angle(left, angle) < FLICK_THRESHOLD_ANGLE ) {
+		else if (Vector3.Angle(left, swipe_direction) < FLICK_THRESHOLD_ANGLE ) {
 			return FlickDirection.Left;
 		}
-		else if (Vector3.Angle(up, angle) < FLICK_THRESHOLD_ANGLE ) {
+		else if (Vector3.Angle(up, swipe_direction) < FLICK_THRESHOLD_ANGLE ) {
 			return FlickDirection.Up;
 		}
-		else if (Vector3.Angle(down, angle) < FLICK_THRESHOLD_ANGLE ) {
+		else if (Vector3.Angle(down, swipe_direction) < FLICK_THRESHOLD_ANGLE ) {
 			return FlickDirection.Down;
 		}
 		return FlickDirection.Default;
