@@ -34,10 +34,9 @@ public class BoxBase : PMBindable
 
 	public override PMComponent convert (PMComponent parent)
 	{
-		string parent_panel_name = parent.panel_name;
 		// Panels whose name contains "list" get a selectable row; every other panel gets the
 		// single view.
-		if (parent_panel_name.Contains("list")) { return this.on_list(); }
+		if (parent.panel_name.Contains("list")) { return this.on_list(); }
 		else return this.on_single(); 
 	}
 
