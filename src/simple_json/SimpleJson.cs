@@ -22,8 +22,7 @@ namespace simple_json
     }
 
     /// <summary>
-    /// Represents the type of a value parsed from Json, or used to specify a JsonMapper
-    /// mapping type.
+    /// Represents the type of a value parsed from Json.
     /// </summary>
     public enum JsonType
 	{
