@@ -9,7 +9,7 @@ using System.Collections.Generic;
 public class FlappyCharacter {
 	public FlappyState state;
 	public GameObject root_object;
-	public GameObject body_oobject;
+	public GameObject body_object;
 	private UISprite body_sprite;
 	private GameObject stage_object;
 	private PMComponent stage_comp;
@@ -17,7 +17,7 @@ public class FlappyCharacter {
 	/// Accumulated wait-animation time; it is never reset, so the bobbing phase continues from
 	/// wherever it left off.
 	/// </summary>
-	private float elasped_time;
+	private float elapsed_time;
 	
 	private BoxCollider collider;
 	
@@ -69,7 +69,7 @@ public class FlappyCharacter {
 	/// Must stay in step with get_level_id: seed 91..99 gives level 3 at night and 2 by day, 81..90
 	/// gives 2, 51..80 gives 1, otherwise 0.
 	/// </summary>
-	public string get_spriate_name() {
+	public string get_sprite_name() {
 		if( seed > 90 ) {
 			if( stage.sprite_postfix == "_night" ) {
 				// Side effect: the night black skin shrinks the hitbox corners; this runs before
@@ -114,17 +114,17 @@ public class FlappyCharacter {
 		root_object.transform.localPosition = Vector3.zero;
 		root_object.transform.localScale = Vector3.one;
 		
-		body_oobject = new GameObject( "frame" );
-		body_oobject.transform.parent = root_object.transform;
+		body_object = new GameObject( "frame" );
+		body_object.transform.parent = root_object.transform;
 		
 		
 		// Local y starts half the stage height below the stage top, at its centre, where the wait
 		// animation also centres.
-		body_oobject.transform.transform.localPosition = new Vector3( stage.character_x, -stage_comp.height / 2f, 1f );
-		body_oobject.transform.transform.localScale = new Vector3( sprite_width, sprite_height, 1f );
-		body_sprite = body_oobject.AddComponent<UISprite>();
+		body_object.transform.transform.localPosition = new Vector3( stage.character_x, -stage_comp.height / 2f, 1f );
+		body_object.transform.transform.localScale = new Vector3( sprite_width, sprite_height, 1f );
+		body_sprite = body_object.AddComponent<UISprite>();
 		body_sprite.atlas = PMAssetManager<UIAtlas>.get_instance().get_asset( "AtlasGame" );
-		body_sprite.spriteName = get_spriate_name();
+		body_sprite.spriteName = get_sprite_name();
 		body_sprite.depth = depth;
 		
 		
@@ -132,25 +132,25 @@ public class FlappyCharacter {
 		// sprite size, so 0.2 becomes 32x24 units at 160x120. These are the collision probe
 		// points.
 		var corner_0 = new GameObject( "corner_0" );
-		corner_0.transform.parent = body_oobject.transform;
+		corner_0.transform.parent = body_object.transform;
 		corner_0.transform.transform.localScale = Vector3.one;
 		corner_0.transform.localPosition = new Vector3( + corner_offset, + corner_offset, 0f );
 		corners.Add( corner_0 );
 		
 		var corner_1 = new GameObject( "corner_1" );
-		corner_1.transform.parent = body_oobject.transform;
+		corner_1.transform.parent = body_object.transform;
 		corner_1.transform.transform.localScale = Vector3.one;
 		corner_1.transform.localPosition = new Vector3( + corner_offset, - corner_offset, 0f );
 		corners.Add( corner_1 );
 
 		var corner_2 = new GameObject( "corner_2" );
-		corner_2.transform.parent = body_oobject.transform;
+		corner_2.transform.parent = body_object.transform;
 		corner_2.transform.transform.localScale = Vector3.one;
 		corner_2.transform.localPosition = new Vector3( - corner_offset, - corner_offset, 0f );
 		corners.Add( corner_2 );
 		
 		var corner_3 = new GameObject( "corner_3" );
-		corner_3.transform.parent = body_oobject.transform;
+		corner_3.transform.parent = body_object.transform;
 		corner_3.transform.transform.localScale = Vector3.one;
 		corner_3.transform.localPosition = new Vector3( - corner_offset, + corner_offset, 0f );
 		corners.Add( corner_3 );
@@ -168,9 +168,9 @@ public class FlappyCharacter {
 	}
 	
 	public void animation_wait() {
-		elasped_time += Time.deltaTime;
+		elapsed_time += Time.deltaTime;
 		// Bob of ±wait_width around the start height at 10 rad/s, about 1.6 Hz.
-		y = -stage_comp.height / 2f + wait_width * Mathf.Sin( elasped_time * 10 );
+		y = -stage_comp.height / 2f + wait_width * Mathf.Sin( elapsed_time * 10 );
 	}
 	
 	/// <summary>
@@ -206,8 +206,8 @@ public class FlappyCharacter {
 		if( y < lower ) {
 			y = lower;
 		}
-		body_oobject.transform.localPosition = new Vector3( stage.character_x, y, 1 );
-		body_oobject.transform.localRotation = Quaternion.Euler( 0, 0, rotation_z );
+		body_object.transform.localPosition = new Vector3( stage.character_x, y, 1 );
+		body_object.transform.localRotation = Quaternion.Euler( 0, 0, rotation_z );
 	}
 	
 	public List<Vector3> get_points() {

@@ -7,7 +7,7 @@ public class FlappyObstacle {
 	FlappyStage stage;
 	
 	public GameObject root_object;
-	public GameObject body_oobject;
+	public GameObject body_object;
 	public UISprite body_sprite;
 	public GameObject stage_object;
 	public PMComponent stage_comp;
@@ -50,12 +50,12 @@ public class FlappyObstacle {
 		root_object.transform.localPosition = Vector3.zero;
 		root_object.transform.localScale = Vector3.one;
 		
-		body_oobject = new GameObject( "frame" );
-		body_oobject.transform.parent = root_object.transform;
+		body_object = new GameObject( "frame" );
+		body_object.transform.parent = root_object.transform;
 		
-		body_oobject.transform.transform.localPosition = new Vector3( x, y, 1 );
-		body_oobject.transform.transform.localScale = new Vector3( width, height, 1 );
-		body_sprite = body_oobject.AddComponent<UISprite>();
+		body_object.transform.transform.localPosition = new Vector3( x, y, 1 );
+		body_object.transform.transform.localScale = new Vector3( width, height, 1 );
+		body_sprite = body_object.AddComponent<UISprite>();
 		body_sprite.atlas = PMAssetManager<UIAtlas>.get_instance().get_asset( "AtlasGame" );
 		body_sprite.spriteName = sprite_name;
 		body_sprite.type = UISprite.Type.Sliced;
@@ -63,12 +63,12 @@ public class FlappyObstacle {
 
 		// The box collider takes the body's scale, so its bounds match the scaled sprite in world
 		// space.
-		collider = body_oobject.AddComponent<BoxCollider>();
+		collider = body_object.AddComponent<BoxCollider>();
 	}
 	
 	public void execute() {
 		x += speed * Time.deltaTime;
-		body_oobject.transform.transform.localPosition = new Vector3( x, y, 1 );
+		body_object.transform.transform.localPosition = new Vector3( x, y, 1 );
 	}
 	
 	public void check( List<Vector3> points ) {
@@ -88,7 +88,7 @@ public class FlappyObstacle {
 	
 	public void delete() {
 		// Child first, then root; destroying the root alone would also take the child.
-		UnityEngine.GameObject.Destroy( body_oobject );
+		UnityEngine.GameObject.Destroy( body_object );
 		UnityEngine.GameObject.Destroy( root_object );
 	}
 }

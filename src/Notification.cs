@@ -32,6 +32,6 @@ public class Notification
 	{
 		var manager = PMModelManager.get_instance();
 		manager.assign_to_bindable_data("notification.combined_box", combined_box);
-		manager.notifiy_to_observers("notification.combined_box", true);
+		manager.notify_to_observers("notification.combined_box", true);
 	}
 }

@@ -35,7 +35,7 @@ public class PMModelManager
 	public void assign_and_notify_bindable_data(string key, object v)
 	{
 		assign_to_bindable_data(key, v);
-		notifiy_to_observers(key);	
+		notify_to_observers(key);	
 	}
 	
 	public void assign_to_bindable_data(string key, object v)
@@ -169,7 +169,7 @@ public class PMModelManager
 	/// The observers are copied before the loop, so observers added or removed while notifying
 	/// do not change this pass. Null entries are skipped.
 	/// </summary>
-	public void notifiy_to_observers(string updated_key = "", bool call_newly_added=true)
+	public void notify_to_observers(string updated_key = "", bool call_newly_added=true)
 	{
 		PMObserver[] notified = observers.ToArray();
 		int count = notified.Length;

@@ -39,7 +39,7 @@ public class application
     /// <summary>
     /// Each server call waits up to 15 s per try and is retried at most twice.
     /// </summary>
-    static public int communication_max_elasped_time_in_seconds = 15;
+    static public int communication_max_elapsed_time_in_seconds = 15;
     static public int communication_max_trial_count = 2;
 
     static public bool initialize_all_panels_at_launch = true;

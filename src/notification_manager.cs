@@ -61,7 +61,7 @@ public class notification_manager
 		active_item = item;
 		var manager = PMModelManager.get_instance();
 		manager.assign_to_bindable_data("notification.active_item", active_item);
-		manager.notifiy_to_observers("notification.active_item", true);
+		manager.notify_to_observers("notification.active_item", true);
 		item.on_read();
 
 	}

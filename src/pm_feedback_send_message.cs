@@ -37,7 +37,7 @@ public class pm_feedback_send_message : StateIdle
 		PMModelManager pmm = PMModelManager.get_instance();
 		
 		pmm.assign_to_bindable_data("user", dm.user);
-		pmm.notifiy_to_observers("user.feedback_message", true);
+		pmm.notify_to_observers("user.feedback_message", true);
 		
 		UnityEngine.Debug.Log("pm_feedback_send_message.init()");
 		

@@ -18,7 +18,7 @@ public class pm_feedback_thankyou : StateIdle {
 		PMModelManager pmm = PMModelManager.get_instance();
 		
 		pmm.assign_to_bindable_data("user", dm.user);
-		pmm.notifiy_to_observers("user.feedback_message", true);
+		pmm.notify_to_observers("user.feedback_message", true);
 	}
 	
 	/// <summary>

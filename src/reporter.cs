@@ -10,7 +10,7 @@ public class reporter {
 		report(message + " (info)");
 	}
 
-	public static void purcahse(string message) {
+	public static void purchase(string message) {
 		report(message + " (purchase)");
 	}
 

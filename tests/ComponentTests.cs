@@ -161,12 +161,12 @@ public class ComponentTests
 	[Fact]
 	public void CommunicatorAsync_retries_then_routes_to_error_state()
 	{
-		int saved = application.communication_max_elasped_time_in_seconds;
+		int saved = application.communication_max_elapsed_time_in_seconds;
 		TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
 		List<Socket> accepted = new List<Socket>();
 		try
 		{
-			application.communication_max_elasped_time_in_seconds = 1;
+			application.communication_max_elapsed_time_in_seconds = 1;
 			silent.Start();
 			new Thread(() => { try { while (true) { Socket s = silent.AcceptSocket(); lock (accepted) accepted.Add(s); } } catch (SocketException) { } catch (ObjectDisposedException) { } }) { IsBackground = true }.Start();
 			using (Game game = new Game("user_test"))
@@ -194,7 +194,7 @@ public class ComponentTests
 		}
 		finally
 		{
-			application.communication_max_elasped_time_in_seconds = saved;
+			application.communication_max_elapsed_time_in_seconds = saved;
 			silent.Stop();
 			lock (accepted) accepted.ForEach(s => s.Close());
 		}

@@ -275,7 +275,7 @@ public class RuleTests
 				stage.sprite_postfix = c.Item2;
 				Assert.Equal(c.Item3, cat.get_level_id());
 			}
-			Assert.Equal("character_black", cat.get_spriate_name());
+			Assert.Equal("character_black", cat.get_sprite_name());
 			Assert.Empty(Host.Exceptions);
 		}
 	}
@@ -304,7 +304,7 @@ public class RuleTests
 			{
 				FlappyObstacle top = (FlappyObstacle)typeof(FlappyPipe).GetField("top", Private).GetValue(p);
 				FlappyObstacle bottom = (FlappyObstacle)typeof(FlappyPipe).GetField("bottom", Private).GetValue(p);
-				float topY = top.body_oobject.transform.localPosition.y, bottomY = bottom.body_oobject.transform.localPosition.y;
+				float topY = top.body_object.transform.localPosition.y, bottomY = bottom.body_object.transform.localPosition.y;
 				return (topY - top.height / 2) - (bottomY + bottom.height / 2);
 			};
 			UnityEngine.Random.InitState(7);
@@ -463,12 +463,12 @@ public class RuleTests
 	[Fact]
 	public void Communicator_reply_after_a_retry_reaches_the_callback_once()
 	{
-		int limit = application.communication_max_elasped_time_in_seconds;
+		int limit = application.communication_max_elapsed_time_in_seconds;
 		using (Game game = new Game("user_test"))
 		{
 			try
 			{
-				application.communication_max_elasped_time_in_seconds = 1;
+				application.communication_max_elapsed_time_in_seconds = 1;
 				object sync = typeof(GameServer.StandInServer).GetField("sync", Private).GetValue(game.Server);
 				Dictionary<string, string> form = new Dictionary<string, string> { ["operation"] = "log", ["username"] = "u", ["key"] = "k" };
 				List<string> replies = new List<string>();
@@ -487,7 +487,7 @@ public class RuleTests
 				Assert.Equal(new[] { "[]" }, replies);
 				Assert.Equal(1, c.tried_count);
 			}
-			finally { application.communication_max_elasped_time_in_seconds = limit; }
+			finally { application.communication_max_elapsed_time_in_seconds = limit; }
 		}
 	}
 

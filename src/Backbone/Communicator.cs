@@ -143,7 +143,7 @@ namespace Backbone
 
 		public Action<string> local_callback;
 		public int tried_count;
-		public float elasped_time = 0f;
+		public float elapsed_time = 0f;
 		string result_string = string.Empty;
 		
 		/// <summary>
@@ -312,7 +312,7 @@ namespace Backbone
 		/// </summary>
 		private void Update()
 		{
-			update_elasped_time ();
+			update_elapsed_time ();
 			update_result ();
 		}
 
@@ -320,10 +320,10 @@ namespace Backbone
 		/// When the limit is reached and retries are used up, the object is destroyed and the error
 		/// path runs once: the custom error callback if set, else the default route.
 		/// </summary>
-		private void update_elasped_time()
+		private void update_elapsed_time()
 		{
-			elasped_time += UnityEngine.Time.deltaTime;
-			if (elasped_time > application.communication_max_elasped_time_in_seconds)
+			elapsed_time += UnityEngine.Time.deltaTime;
+			if (elapsed_time > application.communication_max_elapsed_time_in_seconds)
 			{
 				if (tried_count < application.communication_max_trial_count)
 				{
@@ -352,13 +352,13 @@ namespace Backbone
 		{
 			// Seconds left before the next retry, rounded toward zero; for example a 10 s limit
 			// after 3.7 s gives "6/10".
-			int remained = (int)(application.communication_max_elasped_time_in_seconds - elasped_time);
-			return remained + "/" + application.communication_max_elasped_time_in_seconds;
+			int remained = (int)(application.communication_max_elapsed_time_in_seconds - elapsed_time);
+			return remained + "/" + application.communication_max_elapsed_time_in_seconds;
 		}
 
 		private void retry()
 		{
-			elasped_time = 0f;
+			elapsed_time = 0f;
 			trial ();
 		}
 
