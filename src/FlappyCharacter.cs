@@ -200,9 +200,9 @@ public class FlappyCharacter {
 	}
 	
 	public void update_position() {
-		// Floor clamp: ground height plus 90% of the corner half-height, shifted down by the 1280
+		// Floor clamp: ground height plus 90% of the corner half-height, shifted down by the
 		// stage height, so measured from the stage bottom as in FlappyGround.
-		float lower = stage.ground_height + sprite_height * corner_offset * 0.9f - 1280;
+		float lower = stage.ground_height + sprite_height * corner_offset * 0.9f - application.height;
 		if( y < lower ) {
 			y = lower;
 		}

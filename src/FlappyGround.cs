@@ -19,8 +19,9 @@ public class FlappyGround : FlappyExecutable {
 	
 	public FlappyGround( FlappyStage stage, float x ) : base ( stage ) {
 		this.x = x;
-		// Centres the ground strip so its bottom edge sits 1280 units below the stage top.
-		float ground_center = 1280f - stage.ground_height / 2f;
+		// Centres the ground strip so its bottom edge sits on the stage bottom, application.height
+		// below the top.
+		float ground_center = application.height - stage.ground_height / 2f;
 		obstacle = new FlappyObstacle(stage, x, -ground_center, width, stage.ground_height, sprite_name, depth);
 	}
 	
