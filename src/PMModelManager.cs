@@ -171,14 +171,11 @@ public class PMModelManager
 	/// </summary>
 	public void notify_to_observers(string updated_key = "", bool call_newly_added=true)
 	{
-		PMObserver[] notified = observers.ToArray();
-		int count = notified.Length;
-		
-		for (int i = 0; i < count; i++)
+		foreach (PMObserver observer in observers.ToArray())
 		{
-			if (notified[i] != null)
+			if (observer != null)
 			{
-				notified[i].notify(updated_key);
+				observer.notify(updated_key);
 			}
 		}
 	}
